@@ -18,10 +18,8 @@ namespace dortato
 					WebClient wc2=new WebClient();
 					FileInfo fi=new FileInfo(args[0]+".txt");
 					FileInfo fi2=new FileInfo(args[0]+".prn");
-					StreamWriter sw;
-					StreamWriter sw2;
-					sw=fi.CreateText();
-					sw2=fi2.CreateText();
+					using StreamWriter sw=fi.CreateText();
+					using StreamWriter sw2=fi2.CreateText();
 					int num=0;
 					int old_num=num;
 					do
@@ -35,7 +33,7 @@ namespace dortato
 						// March (3) is sent as 2; y={4} asks for rows starting after the num rows
 						// already read.
 						string url=String.Format("http://ichart.yahoo.com/table.csv?s={0}&a=01&b=01&c=1900&d={1}&e={2}&f={3}&g=d&y={4}&ignore=.csv",args[0],DateTime.Now.Month-1,DateTime.Now.Day,DateTime.Now.Year,num);
-						Stream sd=wc2.OpenRead(url);
+						using Stream sd=wc2.OpenRead(url);
 						StreamReader sr=new StreamReader(sd);
 						string line="";
 						line=sr.ReadLine();
