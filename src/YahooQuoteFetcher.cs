@@ -15,7 +15,6 @@ namespace dortato
 				try
 				{
 					WebClient wc=new WebClient();
-					WebClient wc2=new WebClient();
 					FileInfo fi=new FileInfo(args[0]+".txt");
 					FileInfo fi2=new FileInfo(args[0]+".prn");
 					using StreamWriter sw=fi.CreateText();
@@ -33,7 +32,7 @@ namespace dortato
 						// March (3) is sent as 2; y={4} asks for rows starting after the num rows
 						// already read.
 						string url=String.Format("http://ichart.yahoo.com/table.csv?s={0}&a=01&b=01&c=1900&d={1}&e={2}&f={3}&g=d&y={4}&ignore=.csv",args[0],DateTime.Now.Month-1,DateTime.Now.Day,DateTime.Now.Year,num);
-						using Stream sd=wc2.OpenRead(url);
+						using Stream sd=wc.OpenRead(url);
 						StreamReader sr=new StreamReader(sd);
 						string line="";
 						line=sr.ReadLine();
