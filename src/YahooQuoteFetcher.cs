@@ -34,8 +34,7 @@ namespace dortato
 						string url=String.Format("http://ichart.yahoo.com/table.csv?s={0}&a=01&b=01&c=1900&d={1}&e={2}&f={3}&g=d&y={4}&ignore=.csv",args[0],DateTime.Now.Month-1,DateTime.Now.Day,DateTime.Now.Year,num);
 						using Stream sd=wc.OpenRead(url);
 						StreamReader sr=new StreamReader(sd);
-						string line="";
-						line=sr.ReadLine();
+						string line=sr.ReadLine();
 						while(line!=null)
 						{
 							// Header rows contain "Date"; only the first page's header is kept in
